@@ -60,6 +60,9 @@ public class ProxyTests
 
 		File.SetLastWriteTime(template, compiled.AddHours(1));
 		Assert.Equal(Calls(" changed"), Run(folder));
+
+		File.Delete(template);
+		Assert.Equal(Calls(" changed"), Run(folder));
 	}
 
 	[Fact]

@@ -37,7 +37,7 @@ namespace Subassembly
 						fCompile = true;
 				}
 				else
-					return;
+					fCompile = false;
 			}
 			
 			if (fCompile == true)
