@@ -31,9 +31,9 @@ namespace Subassembly
 			{
 				if (System.IO.File.Exists(templateFile))
 				{
-					System.DateTime dllFileCreateTime = System.IO.File.GetLastWriteTime(dllFile);
-					System.DateTime tplFileCreateTime = System.IO.File.GetLastWriteTime(templateFile);
-					if (dllFileCreateTime < tplFileCreateTime)
+					System.DateTime dllFileWriteTime = System.IO.File.GetLastWriteTime(dllFile);
+					System.DateTime tplFileWriteTime = System.IO.File.GetLastWriteTime(templateFile);
+					if (dllFileWriteTime < tplFileWriteTime)
 						fCompile = true;
 				}
 				else
