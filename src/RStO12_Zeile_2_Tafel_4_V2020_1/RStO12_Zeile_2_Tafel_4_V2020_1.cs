@@ -47,10 +47,7 @@ namespace Subassembly
 				codeCS = codeCS.Replace("%XamlFileName_Proxy%", "f33ffb271ddb4536bb6ed1014af1fd4a");
 				codeCS = codeCS.Replace("%Version_Proxy%", "13.0.1361.0");
 			
-				string WinFormDll = "System.Windows.Forms.dll";
-				string csharpDll = "Microsoft.CSharp.dll";
-				string coreDll = "System.dll";
-				string[] referenceLibs = new string[] { WinFormDll , csharpDll , coreDll };
+				string[] referenceLibs = new string[] { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
 				
 				// In case the file already exists.
 				if (System.IO.File.Exists(dllFile) == true)
